@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+
+/// <summary>
+/// Adds no members to AbstractNativeAd.
+/// </summary>
+public class FacebookNativeAd : AbstractNativeAd 
+{
+	
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ToggleButtonBehaviour : MonoBehaviour
+{
+    public Image SriteOn;
+    public Image SriteOff;
+
+    /// <summary>
+    /// true shows SriteOff and hides SriteOn. Exactly one of the two is visible.
+    /// </summary>
+    public void SetToggle(bool value)
+    {
+        if (value)
+        {
+            SriteOn.enabled = false;
+            SriteOff.enabled = true;
+        }
+        else
+        {
+            SriteOn.enabled = true;
+            SriteOff.enabled = false;
+        }
+    }
+}
