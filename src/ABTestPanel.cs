@@ -1,6 +1,6 @@
 using UnityEngine;
 using TMPro;
-using Belnolio.Panels;
+using Wooplex.Panels;
 
 /// <summary>
 /// Debug panel showing the player's cohort and counters left until the next ad.

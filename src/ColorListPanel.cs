@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Belnolio.Panels;
+using Wooplex.Panels;
 
 public class ColorListPanel : WooPanel
 {

@@ -1,7 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Belnolio.Panels;
+using Wooplex.Panels;
 
 public class GamePanel : WooPanel
 {

@@ -3,7 +3,7 @@ using Wooplex.Panels;
 
 public class MenuPanel : WooPanel
 {
-    private GameManager gameManager; 
+    private GameManager gameManager { get { return GameManager.Instance; } }
     /// <summary>
     /// Opening the menu ends the current game.
     /// </summary>

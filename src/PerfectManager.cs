@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Belnolio.Panels;
+using Wooplex.Panels;
 
 /// <summary>
 /// Tracks a charge that fills with reported progress and, when full, sweeps down the tower making

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Belnolio.Panels;
+using Wooplex.Panels;
 
 public class StackFallManager : Singleton<StackFallManager>
 {

@@ -1,0 +1,8 @@
+public enum GameState
+{
+    BeforeStart,
+    Game,
+    Pause,
+    End,
+    InGame = Game
+}

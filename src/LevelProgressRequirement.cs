@@ -1,0 +1,4 @@
+public class LevelProgressRequirement
+{
+    public float RequiredProgress;
+}

@@ -1,0 +1,8 @@
+public enum SkinColorType
+{
+    Ball,
+    Block,
+    Obstacle,
+    Background,
+    Tower
+}

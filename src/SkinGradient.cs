@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SkinGradient
+{
+    public SkinColorType SkinColorType;
+    public Gradient Gradient;
+}

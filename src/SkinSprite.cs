@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SkinSprite
+{
+    public SkinColorType SkinColorType;
+    public Sprite Sprite;
+}

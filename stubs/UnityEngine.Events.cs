@@ -1,0 +1,49 @@
+// A plain stand-in for the Unity engine's UnityEngine.Events, written for this project; not the
+// real engine.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events;
+
+public delegate void UnityAction();
+
+public delegate void UnityAction<T0>(T0 arg0);
+
+public abstract class UnityEventBase
+{
+    internal readonly List<Delegate> calls = new List<Delegate>();
+
+    public void RemoveAllListeners()
+    {
+        calls.Clear();
+    }
+}
+
+// Invoke calls the listeners held when it starts, in the order they were added.
+public class UnityEvent : UnityEventBase
+{
+    public void AddListener(UnityAction call) => calls.Add(call);
+    public void RemoveListener(UnityAction call) => calls.RemoveAll(listener => listener.Equals(call));
+
+    public void Invoke()
+    {
+        foreach (UnityAction call in calls.ToArray())
+        {
+            call();
+        }
+    }
+}
+
+public class UnityEvent<T0> : UnityEventBase
+{
+    public void AddListener(UnityAction<T0> call) => calls.Add(call);
+    public void RemoveListener(UnityAction<T0> call) => calls.RemoveAll(listener => listener.Equals(call));
+
+    public void Invoke(T0 arg0)
+    {
+        foreach (UnityAction<T0> call in calls.ToArray())
+        {
+            call(arg0);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Xunit;
+
+// The engine's world is one, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the game as the start does: the scene built and its first frame run.
+/// </summary>
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        Program.Start();
+    }
+}
