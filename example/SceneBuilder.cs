@@ -226,7 +226,8 @@ public static class SceneBuilder
         colorList.TowerTopButton = Add<RawImage>("Tower Top", colorList.transform);
         colorList.TowerBotButton = Add<RawImage>("Tower Bottom", colorList.transform);
         colorList.Backgrounds = new List<Sprite> { new Sprite(), new Sprite() };
-        Panel<ColorPickerPanel>();
+        ColorPickerPanel colorPicker = Panel<ColorPickerPanel>();
+        colorPicker.Preview = Add<Image>("Preview", colorPicker.transform);
 
         UIPanel ui = Panel<UIPanel>();
         ui.AudioButton = Add<ToggleButtonBehaviour>("Audio Button", ui.transform);
