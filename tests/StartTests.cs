@@ -1,3 +1,4 @@
+using UnityEngine;
 using Wooplex.Panels;
 using Xunit;
 
@@ -8,6 +9,7 @@ public class StartTests : GameTest
     {
         Assert.Equal(GameState.Game, GameManager.Instance.State);
         Assert.NotEmpty(StackFallManager.Instance.Segments);
+        Assert.Equal(Mathf.Lerp(0.8f, 1, 1 / 30f), Time.timeScale);
         Assert.True(Program.IsOpen<StartPanel>() && Program.IsOpen<ScorePanel>() && Program.IsOpen<PerfectPanel>());
         Assert.Contains("OnGameStarted", VoodooSauce.Calls);
     }
