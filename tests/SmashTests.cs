@@ -185,6 +185,7 @@ public class SmashTests : GameTest
         Assert.InRange(Time.time - reachedAt, 0.95f, 1.05f);
         Program.Play(1, () => false, () => false);
         Assert.Single(VoodooSauce.Calls, call => call.StartsWith("TrackCustomEvent Level Complete Level=1"));
+        Assert.Single(VoodooSauce.Calls, call => call.StartsWith("OnGameFinished Complete=True"));
 
         PanelManager.GetPanel<LevelPassedPanel>().OnCloseClick();
         Assert.Equal(2, LevelManager.Instance.Level);
