@@ -16,8 +16,7 @@ public class AdsTests : GameTest
         AdsManager ads = AdsManager.Instance;
         Assert.Contains("ShowBanner", VoodooSauce.Calls);
         // A tower of one platform at a time keeps the half minute of frames cheap.
-        StackFallManager.Instance.GenerationManager.SpawnDistance = 1;
-        GameManager.Instance.RestartGame(0);
+        Rebuild(90, 1);
         Program.Play(60, () => Time.time > 30.05f, () => false);
         ads.ShowInterstitialAfterDeath();
         ads.IncrementDeathCount();

@@ -12,4 +12,14 @@ public abstract class GameTest
     {
         Program.Start();
     }
+
+    /// <summary>
+    /// A shorter tower, built only that far below the ball, keeps long plays fast.
+    /// </summary>
+    protected static void Rebuild(float platforms, float spawnDistance)
+    {
+        LevelManager.Instance.MinRequiredProgress = platforms;
+        StackFallManager.Instance.GenerationManager.SpawnDistance = spawnDistance;
+        GameManager.Instance.RestartGame(0);
+    }
 }

@@ -19,16 +19,6 @@ public class SmashTests : GameTest
         return true;
     }
 
-    /// <summary>
-    /// A shorter tower, built only that far below the ball, keeps long plays fast.
-    /// </summary>
-    public static void Rebuild(float platforms, float spawnDistance)
-    {
-        LevelManager.Instance.MinRequiredProgress = platforms;
-        StackFallManager.Instance.GenerationManager.SpawnDistance = spawnDistance;
-        GameManager.Instance.RestartGame(0);
-    }
-
     private string Played(string prefix)
     {
         return string.Join(" ", audio.PlayedClips.Where(clip => clip.name.StartsWith(prefix)).Select(clip => clip.name));

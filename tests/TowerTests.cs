@@ -68,7 +68,7 @@ public class TowerTests : GameTest
     [Fact]
     public void TowerGrowsAheadOfTheBallAndLetsGoOfWhatIsFarAbove()
     {
-        SmashTests.Rebuild(90, 5);
+        Rebuild(90, 5);
         Transform ball = Object.FindObjectOfType<JumpingBehaviour>().transform;
         Program.Play(10, () => ball.position.y < -56, SmashTests.SmashSafely);
 
