@@ -22,13 +22,22 @@ public class CentreCylinderBehaviour : MonoBehaviour
     {
         if (Singleton<GameManager>.Instance != null)
         {
-            // The listener is added on every enable and never removed, so the next OnGameAwake
-            // destroys this cylinder.
-            Singleton<GameManager>.Instance.OnGameAwake.AddListener(delegate
-            {
-                Destroy(gameObject);
-            });
+            // The next OnGameAwake destroys this cylinder.
+            Singleton<GameManager>.Instance.OnGameAwake.AddListener(OnGameAwake);
         }
+    }
+
+    void OnDisable()
+    {
+        if (Singleton<GameManager>.Instance != null)
+        {
+            Singleton<GameManager>.Instance.OnGameAwake.RemoveListener(OnGameAwake);
+        }
+    }
+
+    void OnGameAwake()
+    {
+        Destroy(gameObject);
     }
 
     public void SetScale(float scale)

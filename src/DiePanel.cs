@@ -28,10 +28,7 @@ public class DiePanel : WooPanel
         shouldRestartGame = true;
 
         // Revive is offered only if a rewarded video is ready when the panel opens.
-        if (VoodooSauce.IsRewardedVideoAvailable())
-        {
-            ReviveButton.SetActive(true);
-        }
+        ReviveButton.SetActive(VoodooSauce.IsRewardedVideoAvailable());
 
         TimerImage.fillAmount = 1;
         BestScoreText.text = "Best: " + ScoreManager.Instance.BestScore.ToString();

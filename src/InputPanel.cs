@@ -121,7 +121,7 @@ public class InputPanel : Wooplex.Panels.WooPanel
         if (Input.touchCount > 0)
         {
             // Uses the touch whose fingerId matches previousFingerId if there is one, otherwise
-            // the first touch. With no touches, it uses the mouse.
+            // the first touch, which is then followed. With no touches, it uses the mouse.
             bool anyFingerWithPrevId = Input.touches.Any(el => el.fingerId == previousFingerId);
             Touch touch = Input.touches[0];
             if (anyFingerWithPrevId)
@@ -129,6 +129,7 @@ public class InputPanel : Wooplex.Panels.WooPanel
                 touch = Input.touches.First(el => el.fingerId == previousFingerId);
             }
 
+            previousFingerId = touch.fingerId;
             mousePosition = touch.position;
         }
 

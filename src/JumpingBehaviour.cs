@@ -54,7 +54,6 @@ public class JumpingBehaviour : MonoBehaviour
 	bool hitObstacleAfterBreaking = false;
 	void OnEnable()
 	{
-		// Adds listeners without removing them in OnDisable, so re-enabling registers them again.
 		Singleton<GameManager>.Instance.OnGameAwake.AddListener(OnGameAwake);
 		Singleton<StackFallManager>.Instance.OnSegmentBroke.AddListener(OnSegmentBroke);
 		Singleton<StackFallManager>.Instance.OnFinishReached.AddListener(OnFinishReach);
@@ -65,9 +64,27 @@ public class JumpingBehaviour : MonoBehaviour
 			inputPanel.OnInputEnd.AddListener(OnInputEnd);
 			inputPanel.OnInputStart.AddListener(OnInputStart);
 		}
+
+		if (Singleton<LevelManager>.Instance != null)
+		{
+			Singleton<LevelManager>.Instance.OnLevelChange.AddListener(OnLevelChange);
+		}
 	}
 	void OnDisable()
 	{
+		if (Singleton<GameManager>.Instance != null)
+		{
+			Singleton<GameManager>.Instance.OnGameAwake.RemoveListener(OnGameAwake);
+		}
+
+		if (Singleton<StackFallManager>.Instance != null)
+		{
+			Singleton<StackFallManager>.Instance.OnSegmentBroke.RemoveListener(OnSegmentBroke);
+			Singleton<StackFallManager>.Instance.OnFinishReached.RemoveListener(OnFinishReach);
+			Singleton<StackFallManager>.Instance.OnDie.RemoveListener(OnDie);
+			Singleton<StackFallManager>.Instance.OnRevive.RemoveListener(OnRevive);
+		}
+
 		if (inputPanel != null)
 		{
 			inputPanel.OnInputEnd.RemoveListener(OnInputEnd);

@@ -40,7 +40,7 @@ public class MoveOnTopOfSegmentBehaviour : MonoBehaviour
 		// Destroyed segments are pruned and the list sorted highest first, changing the shared
 		// list in StackFallManager.
 		Segments.RemoveAll(el => el == null);
-		Segments.Sort((el1, el2) => el1.transform.position.y > el2.transform.position.y ? -1 : 1);
+		Segments.Sort((el1, el2) => el2.transform.position.y.CompareTo(el1.transform.position.y));
 
 		if (Segments.Count <= 0)
 		{

@@ -37,6 +37,14 @@ public class PerfectManager : Singleton<PerfectManager>
         GameManager.Instance.OnGameAwake.AddListener(OnGameAwake);
     }
 
+    private void OnDisable()
+    {
+        if (GameManager.Instance != null)
+        {
+            GameManager.Instance.OnGameAwake.RemoveListener(OnGameAwake);
+        }
+    }
+
     public float GetPerfectDistance()
     {
         return perfectDistance;
@@ -119,7 +127,7 @@ public class PerfectManager : Singleton<PerfectManager>
         // Destroyed segments are dropped first so sorting does not touch their transforms.
         segments.RemoveAll(el => el == null);
         // Sorts highest first, so index 0 is the top of the remaining tower.
-        segments.Sort((el1, el2) => el1.transform.position.y < el2.transform.position.y ? 1 : -1);
+        segments.Sort((el1, el2) => el2.transform.position.y.CompareTo(el1.transform.position.y));
 
         OnPerfectStart.Invoke();
 

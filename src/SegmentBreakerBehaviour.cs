@@ -23,6 +23,14 @@ public class SegmentBreakerBehaviour : MonoBehaviour
         StackFallManager.Instance.OnRevive.AddListener(OnRevive);
     }
 
+    private void OnDisable()
+    {
+        if (StackFallManager.Instance != null)
+        {
+            StackFallManager.Instance.OnRevive.RemoveListener(OnRevive);
+        }
+    }
+
     public void StartProcessingCollisions()
     {
         isProcessingCollisions = true;

@@ -219,6 +219,13 @@ public class StackFallManager : Singleton<StackFallManager>
 
     void OnDisable()
     {
+        if (GameManager.Instance != null)
+        {
+            GameManager.Instance.OnGameAwake.RemoveListener(OnGameAwake);
+            GameManager.Instance.OnGameStart.RemoveListener(OnGameStart);
+            GameManager.Instance.OnGameEnd.RemoveListener(OnGameEnd);
+        }
+
         if (inputPanel != null)
         {
             inputPanel.OnInputEnd.RemoveListener(OnInputEnd);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +71,7 @@ public class TowerTests : GameTest
     {
         Rebuild(90, 5);
         Transform ball = Object.FindObjectOfType<JumpingBehaviour>().transform;
+        System.WeakReference topCylinder = TopCylinder();
         Program.Play(10, () => ball.position.y < -56, SmashTests.SmashSafely);
 
         float lowest = StackFallManager.Instance.Segments.Min(segment => segment.transform.position.y);
@@ -78,5 +80,17 @@ public class TowerTests : GameTest
         Assert.Equal(ball.position.y, deletionPoint.position.y);
         float[] cylinders = Object.FindObjectsOfType<CentreCylinderBehaviour>().Select(cylinder => cylinder.transform.position.y - deletionPoint.position.y).ToArray();
         Assert.InRange(cylinders.Max(), 45, 50);
+
+        // A removed cylinder is not held by the game once a new game clears the tower.
+        GameManager.Instance.RestartGame(0);
+        System.GC.Collect();
+        System.GC.WaitForPendingFinalizers();
+        Assert.False(topCylinder.IsAlive);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static System.WeakReference TopCylinder()
+    {
+        return new System.WeakReference(Object.FindObjectOfType<CentreCylinderBehaviour>());
     }
 }
