@@ -120,9 +120,11 @@ public class StackFallManager : Singleton<StackFallManager>
 
     public void Revive()
     {
-        // Revive only clears the flag and resumes; listeners of OnRevive restore the play state.
+        // Revive clears the flag, resumes and reopens the perfect panel that Die closed; listeners
+        // of OnRevive restore the play state.
         IsDead = false;
         GameManager.Instance.ResumeGame();
+        PanelManager.Open<PerfectPanel>();
         OnRevive.Invoke();
     }
 

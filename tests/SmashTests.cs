@@ -150,6 +150,7 @@ public class SmashTests : GameTest
 
         Assert.Contains("ShowRewardedVideo Watched=True", VoodooSauce.Calls);
         Assert.False(Program.IsOpen<DiePanel>());
+        Assert.True(Program.IsOpen<PerfectPanel>());
         int score = ScoreManager.Instance.Score;
         Program.Play(10, () => Program.IsOpen<DiePanel>(), () => true);
         Assert.True(ScoreManager.Instance.Score > score);
