@@ -195,7 +195,7 @@ public class AdsManager : Singleton<AdsManager>
         VoodooSauce.ShowRewardedVideo(onComplete);
     }
 
-    public void IncrenemtWinsCount()
+    public void IncrementWinsCount()
     {
         // While immune, games are not counted, so the counters stay at zero until the first ad.
         if(adImmunity)

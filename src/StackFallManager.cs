@@ -183,7 +183,7 @@ public class StackFallManager : Singleton<StackFallManager>
             return;
         }
 
-        AdsManager.Instance.IncrenemtWinsCount();
+        AdsManager.Instance.IncrementWinsCount();
 
         TrackLevelCompleteEvent();
         AudioManager.Instance.PlayOneShot(LevelCompleteSound, AudioManager.AudioType.SFX);

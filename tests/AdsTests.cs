@@ -44,7 +44,7 @@ public class AdsTests : GameTest
             int before = Interstitials();
             if (game == 'W')
             {
-                ads.IncrenemtWinsCount();
+                ads.IncrementWinsCount();
                 ads.ShowInterstitialAfterWin();
             }
             else
@@ -67,7 +67,7 @@ public class AdsTests : GameTest
         ads.ShowInterstitial();
         VoodooSauce.InterstitialAvailable = true;
         ads.IncrementDeathCount();
-        ads.IncrenemtWinsCount();
+        ads.IncrementWinsCount();
         ads.ShowInterstitialAfterWin();
         ads.ShowInterstitialAfterDeath();
         Program.Frame();
