@@ -6,8 +6,7 @@ public class AudioManager : Singleton<AudioManager>
     {
         Master,
         Music,
-        SFX,
-        SoundEffects = SFX
+        SFX
     }
 
     // Indexed by AudioType.

@@ -3,6 +3,5 @@ public enum GameState
     BeforeStart,
     Game,
     Pause,
-    End,
-    InGame = Game
+    End
 }

@@ -168,7 +168,7 @@ public class JumpingBehaviour : MonoBehaviour
 	{
 		// Bounces only when not held, not dashing, alive, in game, and at least 0.1 s since the
 		// last bounce, so stay callbacks do not jump every physics step.
-		if (!hasInputStarted && !segmentBreaker.HasDelayedDeath && !isDashing && !isDead && (Time.time - previousJumpTime > minTimeBetweenJumps) && Singleton<GameManager>.Instance.State == GameState.InGame)
+		if (!hasInputStarted && !segmentBreaker.HasDelayedDeath && !isDashing && !isDead && (Time.time - previousJumpTime > minTimeBetweenJumps) && Singleton<GameManager>.Instance.State == GameState.Game)
 		{
 			Jump();
 			previousJumpTime = Time.time;
@@ -183,7 +183,7 @@ public class JumpingBehaviour : MonoBehaviour
 		isJumping = true;
 
 		Singleton<HapticManager>.Instance.Vibrate(HapticManager.FeedbackType.LightHaptic);
-		Singleton<AudioManager>.Instance.PlayOneShot(JumpPack.Next(), AudioManager.AudioType.SoundEffects);
+		Singleton<AudioManager>.Instance.PlayOneShot(JumpPack.Next(), AudioManager.AudioType.SFX);
 
 		// Falling at the moment of the jump snaps the ball onto the top segment first and reports
 		// it as a double jump.
