@@ -297,7 +297,7 @@ public class AdsManager : Singleton<AdsManager>
 
         // Immunity and this delay apply to the first ad only; later ones use
         // timeBetweenInterstitials.
-        nextInterstitialTime = Time.time + (int)timeBetweenStartAndFirstAd;
+        nextInterstitialTime = Time.time + timeBetweenStartAndFirstAd;
     }
 
     void SetGamesBetweenInterstitials(int timeBetweenStartAndFirstAd, int timeBetweenAds, int numberOfGames)
@@ -310,7 +310,7 @@ public class AdsManager : Singleton<AdsManager>
         numberOfWinsBeforeInterstitial = -1;
         adImmunity = true;
 
-        nextInterstitialTime = Time.time + (int)timeBetweenStartAndFirstAd;
+        nextInterstitialTime = Time.time + timeBetweenStartAndFirstAd;
     }
 
     string GetPlayerCohort()

@@ -15,7 +15,7 @@ public class LevelPassedPanel : Wooplex.Panels.WooPanel
 
     private void OnOpen()
     {
-        BestScoreText.text = "Best: " + ScoreManager.Instance.BestScore; ;
+        BestScoreText.text = "Best: " + ScoreManager.Instance.BestScore;
         ScoreText.text = ScoreManager.Instance.Score.ToString();
         // The level is read when the panel opens, before OnCloseClick advances it.
         LevelText.text = "Level " + LevelManager.Instance.Level + " COMPLETED";
