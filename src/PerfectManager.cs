@@ -87,9 +87,7 @@ public class PerfectManager : Singleton<PerfectManager>
             ScorePanel scorePanel = PanelManager.GetPanel<ScorePanel>();
             scorePanel.ShowTextPopUpPerfect();
 
-            PerfectPanel perfectPanel = PanelManager.GetPanel<PerfectPanel>();
-            // The charge is passed as the fourth argument, so the clip plays at a value that is at
-            // least 1 here.
+            // The charge is passed as the volume, so the clip plays at a volume of at least 1 here.
             AudioManager.Instance.PlayOneShot(PerfectSound, AudioManager.AudioType.SFX, currentPerfectTime);
             perfectPanel.HideText();
             perfectPanel.HideImages();
@@ -169,7 +167,7 @@ public class PerfectManager : Singleton<PerfectManager>
 
         // While the charge is full and a sweep is running or enabled, the panel keeps its last
         // value.
-        if ((!isPerformingPerfect && !isPerfectEnabled) || currentPerfectTime < 1)
+        if ((!isPerformingPerfect && !isPerfectEnabled) || currentPerfectTime < perfectTime)
         {
             perfectPanel.UpdatePerfect(currentPerfectTime / perfectTime);
         }
